@@ -148,7 +148,6 @@ namespace hhdspmcLib {
     /// Pairs the event source interface with this .NET event so handlers can be attached with +=.
     /// </summary>
     [ComEventInterface(typeof(_IMonitoringEvents), typeof(_IMonitoringEvents))]
-    [ComImport()]
     [TypeIdentifier("dd962786-3734-4be3-b375-5e6f3fd37e37", "hhdspmcLib._IMonitoringEvents_Event")]
     public interface _IMonitoringEvents_Event {
         

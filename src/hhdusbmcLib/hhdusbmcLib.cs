@@ -58,7 +58,6 @@ namespace hhdusbmcLib {
     }
     
     [ComEventInterface(typeof(_IMonitoringEvents), typeof(_IMonitoringEvents))]
-    [ComImport()]
     [TypeIdentifier("785e6d70-c1b3-44ac-af79-f99333dc0527", "hhdusbmcLib._IMonitoringEvents_Event")]
     public interface _IMonitoringEvents_Event {
         
