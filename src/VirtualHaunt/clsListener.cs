@@ -16,6 +16,17 @@ namespace VirtualHaunt
         /// </summary>
         private string curCard;    // Parallax, Pololu, SSC32, DMX, SV203, miniSSC
 
+        public clsListener(frmMain eventForm, int numCard, string curCard, string port)
+        {
+            this.eventForm = eventForm;
+            this.numCard = numCard;
+            this.curCard = curCard;
+            this.aryData = new int[256];
+            this.monitor = new Monitoring();
+            this.monitor.OnWrite += monitor_OnWrite;
+            this.monitor.Connect(port);
+        }
+
         public void Close()
         {
             if (this.monitor.Connected)

@@ -14,6 +14,19 @@ namespace VirtualHaunt
         private string curCard;
         private string curPort;
 
+        public clsListenerUSB(frmMain eventForm, int numCard, string curCard, string curPort, int offset)
+        {
+            this.eventForm = eventForm;
+            this.numCard = numCard;
+            this.curCard = curCard;
+            this.curPort = curPort;
+            this.offset = offset;
+            this.aryData = new int[totalServos];
+            this.monitor = new Monitoring();
+            this.monitor.OnPacketDown += monitor_OnPacketDown;
+            this.monitor.Connect(curPort);
+        }
+
         public void Close()
         {
             if (this.monitor.Connected)
