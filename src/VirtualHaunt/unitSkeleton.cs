@@ -498,7 +498,8 @@ namespace VirtualHaunt
             EyeRight = Matrix.Scaling(_scale, _scale, _scale) *
                        Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
                        Matrix.Translation(0.25f, 0.34f, -0.54f);
-            _device.Transform.World = EyeRight * Matrix.RotationYawPitchRoll(_skullYPR.X, _skullYPR.Y, _skullYPR.Z) *
+            _device.Transform.World = EyeRight * Matrix.Scaling(_scale, _scale, _scale) *
+                                      Matrix.RotationYawPitchRoll(_skullYPR.X, _skullYPR.Y, _skullYPR.Z) *
                                       Matrix.Translation(_position);
             for (int i = 0; i < this._meshEyeMaterials.Length; i++)
             {
