@@ -64,7 +64,7 @@ namespace VirtualHaunt
                 {"MailMessage", Message},
                 {"MailHTML", Message}
             };
-            wc.UploadValues("http://crashreports.example/MBsendcrash.php", data);
+            wc.UploadValues(System.Configuration.ConfigurationManager.AppSettings["CrashReportUrl"], data);
         }
     }
 }
