@@ -1,8 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using System.Web;
 using Xunit;
 
 namespace VirtualHaunt.Tests
@@ -20,7 +20,8 @@ namespace VirtualHaunt.Tests
                 var context = listener.GetContext();
                 var body = new StreamReader(context.Request.InputStream).ReadToEnd();
                 context.Response.Close();
-                return HttpUtility.ParseQueryString(body);
+                return body.Split('&').Select(field => field.Split('='))
+                           .ToDictionary(pair => pair[0], pair => Uri.UnescapeDataString(pair[1].Replace('+', ' ')));
             });
 
             Program.ReportCrash(null, new UnhandledExceptionEventArgs(new FormatException("channel is not a number"), true));
