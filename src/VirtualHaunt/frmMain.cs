@@ -109,7 +109,7 @@ namespace VirtualHaunt
         /// Sets each mapped property from its card's last positions, min giving -1 and max +1, then
         /// draws every enabled skeleton.
         /// </summary>
-        internal void RenderFrame()
+        private void RenderFrame()
         {
             foreach (var m in mappings)
             {
