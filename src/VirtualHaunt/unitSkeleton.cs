@@ -482,8 +482,7 @@ namespace VirtualHaunt
 
             //-----RIGHT EYE-----
             //draw eyes
-            Matrix EyeRight = Matrix.Scaling(_scale, _scale, _scale) *
-                              Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
+            Matrix EyeRight = Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
                               Matrix.Translation(-0.25f, 0.34f, -0.54f);
             _device.Transform.World = EyeRight * Matrix.Scaling(_scale, _scale, _scale) *
                                       Matrix.RotationYawPitchRoll(_skullYPR.X, _skullYPR.Y, _skullYPR.Z) *
@@ -495,8 +494,7 @@ namespace VirtualHaunt
                 _meshEye.DrawSubset(i);
             }
             //-----LEFT EYE-----
-            EyeRight = Matrix.Scaling(_scale, _scale, _scale) *
-                       Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
+            EyeRight = Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
                        Matrix.Translation(0.25f, 0.34f, -0.54f);
             _device.Transform.World = EyeRight * Matrix.Scaling(_scale, _scale, _scale) *
                                       Matrix.RotationYawPitchRoll(_skullYPR.X, _skullYPR.Y, _skullYPR.Z) *

@@ -56,11 +56,13 @@ namespace VirtualHaunt.Tests
         }
 
         [Fact]
-        public void EyesMirrorEachOtherAtAnyScale()
+        public void EyesMirrorEachOtherAndScaleWithTheSkull()
         {
             var drawn = Frame(NewSkeleton(scale: 2));
             Matrix right = drawn[3].World, left = drawn[6].World;
 
+            Assert.Equal(drawn[0].World.M11, right.M11, 5);
+            Assert.Equal(drawn[0].World.M11, left.M11, 5);
             Assert.Equal(-0.5f, right.M41, 5);
             Assert.Equal(-right.M41, left.M41, 5);
             Assert.Equal(right.M42, left.M42, 5);
