@@ -58,11 +58,11 @@ namespace VirtualHaunt
                         strWriter.WriteLine("regsvr32.exe \"" + dllPath + "hhdspmc.dll\" /s");
                         strWriter.Close();
                     }
-                }
 
-                // Process.Start returns without waiting, so Commit can finish before registration
-                // does.
-                Process.Start(dllPath + "register.bat");
+                    // Process.Start returns without waiting, so Commit can finish before registration
+                    // does.
+                    Process.Start(dllPath + "register.bat");
+                }
             }
             catch (ReflectionTypeLoadException rex)
             {
