@@ -69,12 +69,12 @@ namespace VirtualHaunt
 
         private void DumpInternal(int[] data)
         {
-            eventForm.rawData[numCard] = data;
+            eventForm.rawData[numCard] = (int[])data.Clone();
         }
 
         /// <summary>
         /// Invoke runs DumpInternal on the form's thread and blocks this callback until it returns.
-        /// rawData is only touched on that thread.
+        /// It stores a copy, so the array in rawData is only touched on that thread.
         /// </summary>
         private void monitor_OnWrite(DateTime time, Array array)
         {

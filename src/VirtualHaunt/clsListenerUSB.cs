@@ -70,12 +70,12 @@ namespace VirtualHaunt
 
         private void DumpInternal(int[] data)
         {
-            eventForm.rawData[numCard] = data;
+            eventForm.rawData[numCard] = (int[])data.Clone();
         }
 
         /// <summary>
-        /// The form's Invoke blocks this packet callback until DumpInternal has stored the data in
-        /// rawData[numCard].
+        /// The form's Invoke blocks this packet callback until DumpInternal has stored a copy of the
+        /// data in rawData[numCard].
         /// </summary>
         private void monitor_OnPacketDown(DateTime time, Array array)
         {
