@@ -114,6 +114,7 @@ namespace VirtualHaunt
                 this._eyeColor = value;
                 // Changing the colour reloads the whole eye mesh from its resource, because the
                 // colour is written into the materials only at load time.
+                _meshEye.Dispose();
                 LoadEyeMesh();
             }
         }
@@ -425,6 +426,10 @@ namespace VirtualHaunt
             GC.SuppressFinalize(this);
             _meshBody.Dispose();
             _meshSkull.Dispose();
+            _meshArmUpper.Dispose();
+            _meshArmLower.Dispose();
+            _meshHand.Dispose();
+            _meshEye.Dispose();
         }
 
         protected virtual void Dispose(bool disposing)
@@ -612,7 +617,9 @@ namespace VirtualHaunt
             _meshSkull = Mesh.FromStream(meshStream, MeshFlags.Managed, _device, out _adj, out materials);
 
                 //Clean up mesh, append _adj
+            Mesh loadedMesh = _meshSkull;
             _meshSkull = Mesh.Clean(CleanType.BackFacing, _meshSkull, _adj, _adj);
+            loadedMesh.Dispose();
                 //mesh _adjustments for shading and texturing
             if ((_meshSkull.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
@@ -664,7 +671,9 @@ namespace VirtualHaunt
             _meshBody = Mesh.FromStream(meshStream,
                                    MeshFlags.Managed, _device, out _adj, out materials);
             //Clean up mesh, append _adj
+            Mesh loadedMesh = _meshBody;
             _meshBody = Mesh.Clean(CleanType.BackFacing, _meshBody, _adj, _adj);
+            loadedMesh.Dispose();
             //mesh _adjustments for shading and texturing
             if ((_meshBody.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
@@ -701,7 +710,9 @@ namespace VirtualHaunt
             _meshArmUpper = Mesh.FromStream(meshStream,
                                    MeshFlags.Managed, _device, out _adj, out materials);
             //Clean up mesh, append _adj
+            Mesh loadedMesh = _meshArmUpper;
             _meshArmUpper = Mesh.Clean(CleanType.BackFacing, _meshArmUpper, _adj, _adj);
+            loadedMesh.Dispose();
             //mesh _adjustments for shading and texturing
             if ((_meshArmUpper.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
@@ -738,7 +749,9 @@ namespace VirtualHaunt
             _meshArmLower = Mesh.FromStream(meshStream,
                                             MeshFlags.Managed, _device, out _adj, out materials);
             //Clean up mesh, append _adj
+            Mesh loadedMesh = _meshArmLower;
             _meshArmLower = Mesh.Clean(CleanType.BackFacing, _meshArmLower, _adj, _adj);
+            loadedMesh.Dispose();
             //mesh _adjustments for shading and texturing
             if ((_meshArmLower.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
@@ -773,7 +786,9 @@ namespace VirtualHaunt
             _meshHand = Mesh.FromStream(meshStream,
                                             MeshFlags.Managed, _device, out _adj, out materials);
             //Clean up mesh, append _adj
+            Mesh loadedMesh = _meshHand;
             _meshHand = Mesh.Clean(CleanType.BackFacing, _meshHand, _adj, _adj);
+            loadedMesh.Dispose();
             //mesh _adjustments for shading and texturing
             if ((_meshHand.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
@@ -809,7 +824,9 @@ namespace VirtualHaunt
             _meshEye = Mesh.FromStream(meshStream,
                                             MeshFlags.Managed, _device, out _adj, out materials);
             //Clean up mesh, append _adj
+            Mesh loadedMesh = _meshEye;
             _meshEye = Mesh.Clean(CleanType.BackFacing, _meshEye, _adj, _adj);
+            loadedMesh.Dispose();
             //mesh _adjustments for shading and texturing
             if ((_meshEye.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
