@@ -378,9 +378,8 @@ namespace VirtualHaunt
         }
         public float armRightHand
         {
-            get { return _rightHand; }
-            // No raw value is kept here, so the getter returns the scaled angle. Setting 1 and
-            // then reading gives 1.2, and feeding that back compounds to 1.44.
+            // No raw value is kept here, so the getter undoes the scaling to return the input.
+            get { return _rightHand / 1.2f; }
             set { _rightHand = (value * 1.2f); }
         }
         //Arm Left
@@ -413,7 +412,7 @@ namespace VirtualHaunt
         }
         public float armLeftHand
         {
-            get { return _leftHand; }
+            get { return _leftHand / 1.2f; }
             set { _leftHand = (value * 1.2f); }
         }
 
