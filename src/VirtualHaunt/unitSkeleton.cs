@@ -486,9 +486,9 @@ namespace VirtualHaunt
 
             //-----RIGHT EYE-----
             //draw eyes
-            Matrix EyeRight = Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
-                              Matrix.Translation(-0.25f, 0.34f, -0.54f);
-            _device.Transform.World = EyeRight * Matrix.Scaling(_scale, _scale, _scale) *
+            Matrix EyeMatrix = Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
+                               Matrix.Translation(-0.25f, 0.34f, -0.54f);
+            _device.Transform.World = EyeMatrix * Matrix.Scaling(_scale, _scale, _scale) *
                                       Matrix.RotationYawPitchRoll(_skullYPR.X, _skullYPR.Y, _skullYPR.Z) *
                                       Matrix.Translation(_position);
             for (int i = 0; i < this._meshEyeMaterials.Length; i++)
@@ -498,9 +498,9 @@ namespace VirtualHaunt
                 _meshEye.DrawSubset(i);
             }
             //-----LEFT EYE-----
-            EyeRight = Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
-                       Matrix.Translation(0.25f, 0.34f, -0.54f);
-            _device.Transform.World = EyeRight * Matrix.Scaling(_scale, _scale, _scale) *
+            EyeMatrix = Matrix.RotationYawPitchRoll(_eyesYPR.X, _eyesYPR.Y, _eyesYPR.Z) *
+                        Matrix.Translation(0.25f, 0.34f, -0.54f);
+            _device.Transform.World = EyeMatrix * Matrix.Scaling(_scale, _scale, _scale) *
                                       Matrix.RotationYawPitchRoll(_skullYPR.X, _skullYPR.Y, _skullYPR.Z) *
                                       Matrix.Translation(_position);
             for (int i = 0; i < this._meshEyeMaterials.Length; i++)
