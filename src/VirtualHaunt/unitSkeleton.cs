@@ -530,11 +530,11 @@ namespace VirtualHaunt
                 //-------------------render right arm-----------------
 
                 //draw main arm right
-                Matrix ARUpper = Matrix.Scaling(_scale, _scale, _scale) *
-                                 Matrix.RotationYawPitchRoll(_rightArmYPR.Y*(1), _rightArmYPR.X, 1.4f) *
-                                 Matrix.Translation(-1.14f, -1.3f, -0.1f);
+                Matrix ArmUpperMatrix = Matrix.Scaling(_scale, _scale, _scale) *
+                                        Matrix.RotationYawPitchRoll(_rightArmYPR.Y*(1), _rightArmYPR.X, 1.4f) *
+                                        Matrix.Translation(-1.14f, -1.3f, -0.1f);
                 //draw adjust arm right
-                _device.Transform.World = ARUpper * BodyMatrix;
+                _device.Transform.World = ArmUpperMatrix * BodyMatrix;
                 _device.Material = this._meshArmUpperMaterials[0];
                 _device.SetTexture(0, this._meshArmUpperTextures[0]);
                 // Every arm part draws only subset 0 with material 0, so any further subsets in
@@ -544,12 +544,12 @@ namespace VirtualHaunt
                 //-------------------render right arm-----------------
 
                 //draw main arm
-                Matrix ARLower = Matrix.Scaling(_scale, _scale, _scale) *
-                                 Matrix.RotationYawPitchRoll(_rightArmYPR.Z*(-1), 0, 0) *
-                                 Matrix.Translation(-1.96f, -0.1f, 0f);
+                Matrix ArmLowerMatrix = Matrix.Scaling(_scale, _scale, _scale) *
+                                        Matrix.RotationYawPitchRoll(_rightArmYPR.Z*(-1), 0, 0) *
+                                        Matrix.Translation(-1.96f, -0.1f, 0f);
                 //adjust arm lower
                 
-                _device.Transform.World = ARLower * ARUpper * BodyMatrix;
+                _device.Transform.World = ArmLowerMatrix * ArmUpperMatrix * BodyMatrix;
                 _device.Material = this._meshArmLowerMaterials[0];
                 _device.SetTexture(0, this._meshArmLowerTextures[0]);
                 this._meshArmLower.DrawSubset(0);
@@ -561,7 +561,7 @@ namespace VirtualHaunt
                 // Direct3D matrices act on row vectors, so the leftmost matrix applies first. The
                 // hand is placed in lower-arm space, then upper-arm space, then body space, and
                 // posing a parent carries every child along with it.
-                _device.Transform.World = HandMatrix * ARLower * ARUpper * BodyMatrix;
+                _device.Transform.World = HandMatrix * ArmLowerMatrix * ArmUpperMatrix * BodyMatrix;
                 _device.Material = this._meshHandMaterials[0];
                 _device.SetTexture(0, _meshHandTextures[0]);
                 this._meshHand.DrawSubset(0);
@@ -569,11 +569,11 @@ namespace VirtualHaunt
                 //-------------------render left arm-----------------
 
                 //draw adjust arm left
-                ARUpper = Matrix.Scaling(_scale*(-1), _scale, _scale) *
-                          Matrix.RotationYawPitchRoll(_leftArmYPR.Y*(-1), _leftArmYPR.X, -1.4f) *
-                          Matrix.Translation(1.14f, -1.3f, -0.1f);
+                ArmUpperMatrix = Matrix.Scaling(_scale*(-1), _scale, _scale) *
+                                 Matrix.RotationYawPitchRoll(_leftArmYPR.Y*(-1), _leftArmYPR.X, -1.4f) *
+                                 Matrix.Translation(1.14f, -1.3f, -0.1f);
                 //draw adjust arm left
-                _device.Transform.World = ARUpper * BodyMatrix;
+                _device.Transform.World = ArmUpperMatrix * BodyMatrix;
                 _device.Material = this._meshArmUpperMaterials[0];
                 _device.SetTexture(0, this._meshArmUpperTextures[0]);
                 this._meshArmUpper.DrawSubset(0);
@@ -581,12 +581,12 @@ namespace VirtualHaunt
                 //-------------------render left arm-----------------
 
                 //draw main arm
-                ARLower = Matrix.Scaling(_scale, _scale, _scale) *
-                          Matrix.RotationYawPitchRoll(_leftArmYPR.Z*(-1), 0, 0) *
-                          Matrix.Translation(-1.96f, -0.1f, 0f);
+                ArmLowerMatrix = Matrix.Scaling(_scale, _scale, _scale) *
+                                 Matrix.RotationYawPitchRoll(_leftArmYPR.Z*(-1), 0, 0) *
+                                 Matrix.Translation(-1.96f, -0.1f, 0f);
                 //draw adjust arm left
                 
-                _device.Transform.World = ARLower * ARUpper * BodyMatrix;
+                _device.Transform.World = ArmLowerMatrix * ArmUpperMatrix * BodyMatrix;
                 _device.Material = this._meshArmLowerMaterials[0];
                 _device.SetTexture(0, this._meshArmLowerTextures[0]);
                 this._meshArmLower.DrawSubset(0);
@@ -595,7 +595,7 @@ namespace VirtualHaunt
                 HandMatrix = Matrix.Scaling(_scale, _scale, _scale) *
                              Matrix.RotationYawPitchRoll(0, _leftHand, 0) *
                              Matrix.Translation(-1.95f, -0.42f, -0.25f);
-                _device.Transform.World = HandMatrix * ARLower * ARUpper * BodyMatrix;
+                _device.Transform.World = HandMatrix * ArmLowerMatrix * ArmUpperMatrix * BodyMatrix;
                 _device.Material = this._meshHandMaterials[0];
                 _device.SetTexture(0, this._meshHandTextures[0]);
                 this._meshHand.DrawSubset(0);
