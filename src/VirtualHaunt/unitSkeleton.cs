@@ -609,7 +609,7 @@ namespace VirtualHaunt
             ExtendedMaterial[] materials = null;
             // Holds the clone that has normals. It takes over from _meshSkull, and the mesh it
             // replaces is disposed.
-            Mesh noNormalSkullMesh = null;
+            Mesh skullMeshWithNormals = null;
             //Mesh Loading
             Stream meshStream = _functions.GetEmbeddedFile("VirtualHaunt", "resource.skeleton_skull_quad.x");
 
@@ -623,13 +623,12 @@ namespace VirtualHaunt
             if ((_meshSkull.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
-                noNormalSkullMesh = _meshSkull.Clone(MeshFlags.Managed, _meshSkull.VertexFormat | VertexFormats.Normal, _device);
-                noNormalSkullMesh.ComputeNormals();
+                skullMeshWithNormals = _meshSkull.Clone(MeshFlags.Managed, _meshSkull.VertexFormat | VertexFormats.Normal, _device);
+                skullMeshWithNormals.ComputeNormals();
                 _meshSkull.Dispose();
-                _meshSkull = noNormalSkullMesh;
+                _meshSkull = skullMeshWithNormals;
             }
                 
-            noNormalSkullMesh = null;
 
 
             Console.WriteLine("Skull: " + _meshSkull.NumberVertices.ToString() + " " + _meshSkull.NumberFaces.ToString());
@@ -664,7 +663,7 @@ namespace VirtualHaunt
         private void LoadBodyMesh()
         {
             ExtendedMaterial[] materials = null;
-            Mesh noNormalMesh = null;
+            Mesh meshWithNormals = null;
             Stream meshStream = _functions.GetEmbeddedFile("VirtualHaunt", "resource.skeleton_body_quad.x");
 
             _meshBody = Mesh.FromStream(meshStream,
@@ -677,10 +676,10 @@ namespace VirtualHaunt
             if ((_meshBody.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
-                noNormalMesh = _meshBody.Clone(MeshFlags.Managed, _meshBody.VertexFormat | VertexFormats.Normal, _device);
-                noNormalMesh.ComputeNormals();
+                meshWithNormals = _meshBody.Clone(MeshFlags.Managed, _meshBody.VertexFormat | VertexFormats.Normal, _device);
+                meshWithNormals.ComputeNormals();
                 _meshBody.Dispose();
-                _meshBody = noNormalMesh;
+                _meshBody = meshWithNormals;
             }
 
             Console.WriteLine("Body: " + _meshBody.NumberVertices.ToString());
@@ -702,7 +701,7 @@ namespace VirtualHaunt
         private void LoadArmUpperMesh()
         {
             ExtendedMaterial[] materials = null;
-            Mesh noNormalMesh = null;
+            Mesh meshWithNormals = null;
 
             Stream meshStream = _functions.GetEmbeddedFile("VirtualHaunt", "resource.skeleton_arm_upper_quad.x");
 
@@ -716,10 +715,10 @@ namespace VirtualHaunt
             if ((_meshArmUpper.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
-                noNormalMesh = _meshArmUpper.Clone(MeshFlags.Managed, _meshArmUpper.VertexFormat | VertexFormats.Normal, _device);
-                noNormalMesh.ComputeNormals();
+                meshWithNormals = _meshArmUpper.Clone(MeshFlags.Managed, _meshArmUpper.VertexFormat | VertexFormats.Normal, _device);
+                meshWithNormals.ComputeNormals();
                 _meshArmUpper.Dispose();
-                _meshArmUpper = noNormalMesh;
+                _meshArmUpper = meshWithNormals;
             }
             Console.WriteLine("ArmUpper: " + _meshArmUpper.NumberVertices.ToString());
 
@@ -741,7 +740,7 @@ namespace VirtualHaunt
         private void LoadArmLowerMesh()
         {
             ExtendedMaterial[] materials = null;
-            Mesh noNormalMesh = null;
+            Mesh meshWithNormals = null;
 
             Stream meshStream = _functions.GetEmbeddedFile("VirtualHaunt", "resource.skeleton_arm_lower_quad.x");
 
@@ -755,10 +754,10 @@ namespace VirtualHaunt
             if ((_meshArmLower.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
-                noNormalMesh = _meshArmLower.Clone(MeshFlags.Managed, _meshArmLower.VertexFormat | VertexFormats.Normal, _device);
-                noNormalMesh.ComputeNormals();
+                meshWithNormals = _meshArmLower.Clone(MeshFlags.Managed, _meshArmLower.VertexFormat | VertexFormats.Normal, _device);
+                meshWithNormals.ComputeNormals();
                 _meshArmLower.Dispose();
-                _meshArmLower = noNormalMesh;
+                _meshArmLower = meshWithNormals;
             }
             Console.WriteLine("Arm Lower: " + _meshArmLower.NumberVertices.ToString());
 
@@ -779,7 +778,7 @@ namespace VirtualHaunt
         private void LoadHandMesh()
         {
             ExtendedMaterial[] materials = null;
-            Mesh noNormalMesh = null;
+            Mesh meshWithNormals = null;
             Stream meshStream = _functions.GetEmbeddedFile("VirtualHaunt", "resource.skeleton_hand_quad.x");
 
             _meshHand = Mesh.FromStream(meshStream,
@@ -792,10 +791,10 @@ namespace VirtualHaunt
             if ((_meshHand.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
-                noNormalMesh = _meshHand.Clone(MeshFlags.Managed, _meshHand.VertexFormat | VertexFormats.Normal, _device);
-                noNormalMesh.ComputeNormals();
+                meshWithNormals = _meshHand.Clone(MeshFlags.Managed, _meshHand.VertexFormat | VertexFormats.Normal, _device);
+                meshWithNormals.ComputeNormals();
                 _meshHand.Dispose();
-                _meshHand = noNormalMesh;
+                _meshHand = meshWithNormals;
             }
             Console.WriteLine("Hand: " + _meshHand.NumberVertices.ToString());
 
@@ -816,7 +815,7 @@ namespace VirtualHaunt
         private void LoadEyeMesh()
         {
             ExtendedMaterial[] materials = null;
-            Mesh noNormalMesh = null;
+            Mesh meshWithNormals = null;
 
             Stream meshStream = _functions.GetEmbeddedFile("VirtualHaunt", "resource.skeleton_eye.x");
 
@@ -830,10 +829,10 @@ namespace VirtualHaunt
             if ((_meshEye.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
-                noNormalMesh = _meshEye.Clone(MeshFlags.Managed, _meshEye.VertexFormat | VertexFormats.Normal, _device);
-                noNormalMesh.ComputeNormals();
+                meshWithNormals = _meshEye.Clone(MeshFlags.Managed, _meshEye.VertexFormat | VertexFormats.Normal, _device);
+                meshWithNormals.ComputeNormals();
                 _meshEye.Dispose();
-                _meshEye = noNormalMesh;
+                _meshEye = meshWithNormals;
             }
             Console.WriteLine("Eye: " + _meshEye.NumberVertices.ToString());
 
