@@ -619,7 +619,7 @@ namespace VirtualHaunt
             Mesh loadedMesh = _meshSkull;
             _meshSkull = Mesh.Clean(CleanType.BackFacing, _meshSkull, _adj, _adj);
             loadedMesh.Dispose();
-                //mesh _adjustments for shading and texturing
+                //mesh adjustments for shading and texturing
             if ((_meshSkull.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
@@ -672,7 +672,7 @@ namespace VirtualHaunt
             Mesh loadedMesh = _meshBody;
             _meshBody = Mesh.Clean(CleanType.BackFacing, _meshBody, _adj, _adj);
             loadedMesh.Dispose();
-            //mesh _adjustments for shading and texturing
+            //mesh adjustments for shading and texturing
             if ((_meshBody.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
@@ -711,7 +711,7 @@ namespace VirtualHaunt
             Mesh loadedMesh = _meshArmUpper;
             _meshArmUpper = Mesh.Clean(CleanType.BackFacing, _meshArmUpper, _adj, _adj);
             loadedMesh.Dispose();
-            //mesh _adjustments for shading and texturing
+            //mesh adjustments for shading and texturing
             if ((_meshArmUpper.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
@@ -750,7 +750,7 @@ namespace VirtualHaunt
             Mesh loadedMesh = _meshArmLower;
             _meshArmLower = Mesh.Clean(CleanType.BackFacing, _meshArmLower, _adj, _adj);
             loadedMesh.Dispose();
-            //mesh _adjustments for shading and texturing
+            //mesh adjustments for shading and texturing
             if ((_meshArmLower.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
@@ -787,7 +787,7 @@ namespace VirtualHaunt
             Mesh loadedMesh = _meshHand;
             _meshHand = Mesh.Clean(CleanType.BackFacing, _meshHand, _adj, _adj);
             loadedMesh.Dispose();
-            //mesh _adjustments for shading and texturing
+            //mesh adjustments for shading and texturing
             if ((_meshHand.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
@@ -825,7 +825,7 @@ namespace VirtualHaunt
             Mesh loadedMesh = _meshEye;
             _meshEye = Mesh.Clean(CleanType.BackFacing, _meshEye, _adj, _adj);
             loadedMesh.Dispose();
-            //mesh _adjustments for shading and texturing
+            //mesh adjustments for shading and texturing
             if ((_meshEye.VertexFormat & VertexFormats.Normal) != VertexFormats.Normal)
             {
                 Console.WriteLine("Normal mesh created");
