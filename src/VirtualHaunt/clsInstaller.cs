@@ -46,22 +46,22 @@ namespace VirtualHaunt
             {
                 // The folder is joined to file names with no separator added, so the value must
                 // already end in one.
-                var dllPath = Context.Parameters["folder"].ToString();
-                if (!string.IsNullOrEmpty(dllPath))
+                var folder = Context.Parameters["folder"].ToString();
+                if (!string.IsNullOrEmpty(folder))
                 {
                     // FileMode.Create truncates any register.bat left by an earlier install.
-                    using (var stream = new FileStream(dllPath + "register.bat", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    using (var stream = new FileStream(folder + "register.bat", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                     {
                         var strWriter = new StreamWriter(stream);
                         // The /s switch keeps regsvr32 from showing dialogs. Registering
                         // hhdspmc.dll is what lets the serial listener create its monitor.
-                        strWriter.WriteLine("regsvr32.exe \"" + dllPath + "hhdspmc.dll\" /s");
+                        strWriter.WriteLine("regsvr32.exe \"" + folder + "hhdspmc.dll\" /s");
                         strWriter.Close();
                     }
 
                     // Process.Start returns without waiting, so Commit can finish before registration
                     // does.
-                    Process.Start(dllPath + "register.bat");
+                    Process.Start(folder + "register.bat");
                 }
             }
             catch (ReflectionTypeLoadException rex)
